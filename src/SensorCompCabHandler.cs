@@ -639,16 +639,16 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         /// <returns> 失敗するとfalse </returns>
         private bool GetCabClient()
         {
-            // The client is created only once. Whether it came from the constructor or from here,
-            // it is reused on every later call.
+            // A client from the constructor, or one made here whose setup succeeded, is reused on
+            // every later call. A client whose setup fails is not kept, so the next call tries again.
             if (m_dzClient != null)
             {
                 return true;
             }
 
             // 共通操作コントローラプロクシ生成
-            m_dzClient = new UnitToolCommonOperationControllerProxy();
-            if (m_dzClient == null)
+            IUnitToolCommonOperationController dzClient = new UnitToolCommonOperationControllerProxy();
+            if (dzClient == null)
             {
                 return false;
             }
@@ -656,7 +656,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             //-------------------------------
             // CABモジュール初期化
             //-------------------------------
-            if (!m_dzClient.Initialize())
+            if (!dzClient.Initialize())
             {
                 return false;
             }
@@ -665,7 +665,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             //-------------------------------
             // ツールコントローラユニットに、初期設定を依頼する
             //-------------------------------
-            if (!m_dzClient.SetInitialParameter(ref iErrorCode))
+            if (!dzClient.SetInitialParameter(ref iErrorCode))
             {
                 return false;
             }
@@ -675,6 +675,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
                 return false;
             }
 
+            m_dzClient = dzClient;
             return true;
         }
 
