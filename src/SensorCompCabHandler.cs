@@ -230,8 +230,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             }
 
             //全デバイス数
-            int tmpCount = addrList.Count();
-            ulong devListCount = (ulong)tmpCount;
+            ulong devListCount = (ulong)addrList.Count;
             
             //デバイスアドレス
             string devListString = addrList.Aggregate(new StringBuilder(), (sb, addr) => sb.AppendFormat(MONITOR_DEVICE_FORMAT, addr)).ToString();
@@ -325,7 +324,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             // ビット単位で見たときのビット数を指定 
             ulong[] nNeedblock = new ulong[1];
             // データを読み込んだアドレス作成
-            ulong[] adrry = new ulong[(ulong)1];
+            ulong[] adrry = new ulong[1];
             // エラー回数
             int errorCount = 0;
             // 読み込み回数
@@ -423,18 +422,14 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         public bool CheckMonCondError(ulong dwDNaviError)
         {
             bool bRet = false;
-            ulong error = dwDNaviError;
-            
-            switch (error)
+            switch (dwDNaviError)
             {
-                // These three codes are written as decimal literals; the other cases use the named
-                // constants.
                 case 17432578:// ESCPU_NOREADY_TIMEOUT_ERR
                 case 17449225:// ESCPU_NOREADY_ERR
                 case 17694722:// ESCPU_REQUEST_ERR
-                case ESCOMM_RECEIVE_DATA_ERR:// ESCOMM_RECEIVE_DATA_ERR
-                case ESCOMM_CONDITION_FAIL_ERR:// ESCOMM_CONDITION_FAIL_ERR    
-                case ESCOMM_TIMEOUT_ERR:// ESCOMM_TIMEOUT_ERR
+                case ESCOMM_RECEIVE_DATA_ERR:
+                case ESCOMM_CONDITION_FAIL_ERR:
+                case ESCOMM_TIMEOUT_ERR:
                 case ESCOMM_USBD_TIMEOUT_ERR:// USBドライバのタイムアウト（USBバス切断）
                 case ESCOMM_USBD_MISC_ERR:// USBドライバの転送エラー（USBバス切断）
                 case DNAVI_FAKE_ESERR__MM_SAME_ERROR:// スキャン時情報機能処理での同アドレスエラー
@@ -560,8 +555,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             if (bRet)
             {
                 //デバイスWord値書込み
-                uint sw = (uint)val;
-                bRet = this.Write(DEVICE_RW_DATATYPE.WORD, addr, sw);
+                bRet = this.Write(DEVICE_RW_DATATYPE.WORD, addr, (uint)val);
                 // ダイレクトアクセス アクセスクローズ
                 this.Close(DEVICE_IO_TYPE.Write);
             }
