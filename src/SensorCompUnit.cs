@@ -271,7 +271,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             Dictionary<int, List<ST_RANGE_INFO>> dicInputRange = dicCh[inputRange];
 
             //引数チェック(情報が存在しない)
-            if (true == !dicInputRange.Any())
+            if (false == dicInputRange.Any())
             {
                 return false;
             }
@@ -896,9 +896,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
 
 
             //補正値変更
-            SENSORCOMP_RESULT_TYPE ret = ExecSettingChangeCommand();
-
-            return ret;
+            return ExecSettingChangeCommand();
         }
 
         /// <summary>
@@ -1056,9 +1054,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
             }
 
             //変更コマンド
-            SENSORCOMP_RESULT_TYPE ret = ExecSettingChangeCommand();
-
-            return ret;
+            return ExecSettingChangeCommand();
         }
 
 
@@ -1422,8 +1418,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         )
         {
             //デバイスアドレス
-            string devAddr = "";
-            devAddr = m_unitDB.GetDeviceAddr(type, m_handler.GetStartIO());
+            string devAddr = m_unitDB.GetDeviceAddr(type, m_handler.GetStartIO());
 
 
             //書き込み
@@ -1446,8 +1441,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         )
         {
             //デバイスアドレス
-            string devAddr = "";
-            devAddr = m_unitDB.GetDeviceAddr(type, m_handler.GetStartIO());
+            string devAddr = m_unitDB.GetDeviceAddr(type, m_handler.GetStartIO());
 
 
             //読込
@@ -1478,10 +1472,9 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         )
         {
             //デバイスアドレス
-            string devAddr = "";
             // Buffer-memory addresses are relative to the module, so every access is resolved
             // against the current start I/O.
-            devAddr = m_unitDB.GetDeviceAddr(m_handler.GetStartIO(), realAddr);
+            string devAddr = m_unitDB.GetDeviceAddr(m_handler.GetStartIO(), realAddr);
 
 
             //書き込み
@@ -1504,8 +1497,7 @@ namespace Mileria.GXW3.Dialog.UnitTool.UnitToolOperation.Managed.UnitToolGroup.S
         )
         {
             //デバイスアドレス
-            string devAddr = "";
-            devAddr = m_unitDB.GetDeviceAddr(m_handler.GetStartIO(), realAddr);
+            string devAddr = m_unitDB.GetDeviceAddr(m_handler.GetStartIO(), realAddr);
 
 
             //読込
